@@ -12,6 +12,7 @@ namespace EsoReplacer
         AccountNameRevertNotFound,
         CharacterNameReplaceNotFound,
         CharacterNameRevertNotFound,
+        FileAccessFailed,
     }
 
     /// <summary>
@@ -82,6 +83,14 @@ namespace EsoReplacer
             {
                 resultCode = EsoReplacerResult.DirectoryMissing;
             }
+            catch (IOException)
+            {
+                resultCode = EsoReplacerResult.FileAccessFailed;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                resultCode = EsoReplacerResult.FileAccessFailed;
+            }
             return resultCode;
         }
 
@@ -117,6 +126,14 @@ namespace EsoReplacer
             catch (ArgumentException)
             {
                 resultCode = EsoReplacerResult.DirectoryMissing;
+            }
+            catch (IOException)
+            {
+                resultCode = EsoReplacerResult.FileAccessFailed;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                resultCode = EsoReplacerResult.FileAccessFailed;
             }
             return resultCode;
         }

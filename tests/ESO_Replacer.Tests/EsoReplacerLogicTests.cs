@@ -83,5 +83,16 @@ namespace EsoReplacer.Tests
             Write("Account.lua", "[\"Held\"] =");
             Assert.Equal(EsoReplacerResult.AccountNameRevertNotFound, EsoReplacerLogic.Instance.Revert(directory, "Name", "Held"));
         }
+
+        [Fact]
+        public void LockedFileIsReported()
+        {
+            string path = Write("Account.lua", Placeholders);
+            using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Equal(EsoReplacerResult.FileAccessFailed, EsoReplacerLogic.Instance.Replace(directory, "Name", "Held"));
+                Assert.Equal(EsoReplacerResult.FileAccessFailed, EsoReplacerLogic.Instance.Revert(directory, "Name", "Held"));
+            }
+        }
     }
 }
