@@ -55,8 +55,8 @@ namespace EsoReplacer
             EsoReplacerResult resultCode = EsoReplacerResult.Ok;
             accountName = accountName.Replace("@", "");
 
-            bool accountFoundDuringProcess = true;
-            bool characterFoundDuringProcess = true;
+            bool accountNotFound = true;
+            bool characterNotFound = true;
 
             // Accountname/Charaktername in Datei austauschen
             string accountNameToSearch = string.Concat("[\"@ACCOUNTNAME\"] =");
@@ -65,12 +65,12 @@ namespace EsoReplacer
             string characterNameToReplace = PREFIX_CHARACTER + characterName + SUFFIX;
             try
             {
-                ReplaceInFiles(targetDirectory, accountNameToReplace, characterNameToReplace, accountNameToSearch, characterNameToSearch, ref accountFoundDuringProcess, ref characterFoundDuringProcess);
-                if (characterFoundDuringProcess)
+                ReplaceInFiles(targetDirectory, accountNameToReplace, characterNameToReplace, accountNameToSearch, characterNameToSearch, ref accountNotFound, ref characterNotFound);
+                if (characterNotFound)
                 {
                     resultCode = EsoReplacerResult.CharacterNameReplaceNotFound;
                 }
-                if (accountFoundDuringProcess)
+                if (accountNotFound)
                 {
                     resultCode = EsoReplacerResult.AccountNameReplaceNotFound;
                 }
@@ -99,8 +99,8 @@ namespace EsoReplacer
             EsoReplacerResult resultCode = EsoReplacerResult.Ok;
             accountName = accountName.Replace("@", "");
 
-            bool accountFoundDuringProcess = true;
-            bool characterFoundDuringProcess = true;
+            bool accountNotFound = true;
+            bool characterNotFound = true;
 
             // Accountname/Charaktername in Datei austauschen
             string accountNameToSearch = PREFIX_ACCOUNT + accountName + SUFFIX;
@@ -109,12 +109,12 @@ namespace EsoReplacer
             string characterNameToReplace = string.Concat("[\"@CHARACTERNAME\"] =");
             try
             {
-                ReplaceInFiles(targetDirectory, accountNameToReplace, characterNameToReplace, accountNameToSearch, characterNameToSearch, ref accountFoundDuringProcess, ref characterFoundDuringProcess);
-                if (characterFoundDuringProcess)
+                ReplaceInFiles(targetDirectory, accountNameToReplace, characterNameToReplace, accountNameToSearch, characterNameToSearch, ref accountNotFound, ref characterNotFound);
+                if (characterNotFound)
                 {
                     resultCode = EsoReplacerResult.CharacterNameRevertNotFound;
                 }
-                if (accountFoundDuringProcess)
+                if (accountNotFound)
                 {
                     resultCode = EsoReplacerResult.AccountNameRevertNotFound;
                 }
