@@ -59,8 +59,8 @@ namespace EsoReplacer
             bool characterNotFound = true;
 
             // Accountname/Charaktername in Datei austauschen
-            string accountNameToSearch = string.Concat("[\"@ACCOUNTNAME\"] =");
-            string characterNameToSearch = string.Concat("[\"@CHARACTERNAME\"] =");
+            string accountNameToSearch = "[\"@ACCOUNTNAME\"] =";
+            string characterNameToSearch = "[\"@CHARACTERNAME\"] =";
             string accountNameToReplace = PREFIX_ACCOUNT + accountName +SUFFIX;
             string characterNameToReplace = PREFIX_CHARACTER + characterName + SUFFIX;
             try
@@ -105,8 +105,8 @@ namespace EsoReplacer
             // Accountname/Charaktername in Datei austauschen
             string accountNameToSearch = PREFIX_ACCOUNT + accountName + SUFFIX;
             string characterNameToSearch = PREFIX_CHARACTER + characterName + SUFFIX;
-            string accountNameToReplace = string.Concat("[\"@ACCOUNTNAME\"] =");
-            string characterNameToReplace = string.Concat("[\"@CHARACTERNAME\"] =");
+            string accountNameToReplace = "[\"@ACCOUNTNAME\"] =";
+            string characterNameToReplace = "[\"@CHARACTERNAME\"] =";
             try
             {
                 ReplaceInFiles(targetDirectory, accountNameToReplace, characterNameToReplace, accountNameToSearch, characterNameToSearch, ref accountNotFound, ref characterNotFound);
